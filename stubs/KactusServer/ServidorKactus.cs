@@ -54,18 +54,22 @@ namespace KactusServer
                 throw new FaultException("La sesión no ha iniciado: ejecute ProgramLogin");
         }
 
+        /// Nombre método:      Responde()
+        /// Objetivo General:   Sin primer dato devuelve 1 con el error; si lo hay, 0 y los mismos datos
+        private static int Responde(object[] pDataIN, out object[] pDataOUT, out string pStError, string error)
+        {
+            var falta = Primero(pDataIN) == "";
+            pDataOUT = falta ? null : pDataIN;
+            pStError = falta ? error : "";
+            return falta ? 1 : 0;
+        }
+
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            pDataOUT = null;
-            pStError = "";
-            if (Primero(pDataIN) == "")
-            {
-                pStError = "Usuario no válido";
-                return 1;
-            }
-            conectado = true;
-            pDataOUT = pDataIN;
-            return 0;
+            var ret = Responde(pDataIN, out pDataOUT, out pStError, "Usuario no válido");
+            if (ret == 0)
+                conectado = true;
+            return ret;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount,
@@ -163,15 +167,7 @@ namespace KactusServer
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             VerificaSesion();
-            pDataOUT = null;
-            pStError = "";
-            if (Primero(pDataIN) == "")
-            {
-                pStError = "Falta el texto SQL";
-                return 1;
-            }
-            pDataOUT = pDataIN;
-            return 0;
+            return Responde(pDataIN, out pDataOUT, out pStError, "Falta el texto SQL");
         }
     }
 }
