@@ -98,6 +98,17 @@ namespace KSoRevacBD.Tests
                 host.Close();
                 host = ServidorKactus.Abrir(18204);
                 Assert.Equal(new object[] { "C1" }, revac.AS_GetRecords("Cargos", -1, out cuenta, 0, "", ref parametros, ref dueno));
+
+                // Una llamada que vence su tiempo no se repite: reabre la sesión y avisa
+                object salida;
+                string error;
+                host.Close();
+                host = ServidorKactus.Abrir(18204);
+                Assert.Throws<COMException>(() => revac.AS_ApplyUpdates("Cargos", new object[] { "C2" }, 0, out errores, ref dueno));
+                host.Close();
+                host = ServidorKactus.Abrir(18204);
+                Assert.Throws<COMException>(() => revac.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
+                Assert.Equal(new object[] { "C1" }, revac.AS_GetRecords("Cargos", -1, out cuenta, 0, "", ref parametros, ref dueno));
                 host.Close();
             }
         }

@@ -84,12 +84,10 @@ namespace KSoRevacBD
                 if (data_ret2 == null) return DBNull.Value;
                 return data_ret2;
             }
-            catch (TimeoutException)
+            catch (TimeoutException x)
             {
                 InicializaServer();
-                var data_ret3 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (data_ret3 == null) return DBNull.Value;
-                return data_ret3;
+                throw (new COMException((x.GetType().FullName) + Message));
             }
             catch (Exception x)
             {
@@ -494,14 +492,10 @@ namespace KSoRevacBD
                 pDataOUT = arr_data_out;
                 return ret;
             }
-            catch (TimeoutException)
+            catch (TimeoutException x)
             {
                 InicializaServer();
-                var arrData = (object[]) pDataIN;
-                object[] arr_data_out;
-                var ret = com.EjecutarSQL(arrData, out arr_data_out, out pStError);
-                pDataOUT = arr_data_out;
-                return ret;
+                throw (new COMException((x.GetType().FullName) + "  " + Message));
             }
             catch (Exception x)
             {
