@@ -25,7 +25,7 @@ namespace KSoRevacBD.Tests
         [Fact]
         public void ProgramLogin_DevuelveCodigoDatosYError()
         {
-            using (ServidorKactus.Abrir(18201))
+            using (var host = ServidorKactus.Abrir(18201))
             using (var revac = new KSoRevac())
             {
                 revac.Set_Appserver("localhost", "18201");
@@ -35,6 +35,8 @@ namespace KSoRevacBD.Tests
                 Assert.Equal("Usuario no válido", error);
                 Assert.Equal(0, revac.ProgramLogin(new object[] { "ana", 7 }, out datos, out error));
                 Assert.Equal(new object[] { "ana", 7 }, (object[]) datos);
+                host.Close();
+                Assert.Equal(1, revac.ProgramLogin(new object[] { "ana" }, out datos, out error));
             }
         }
 

@@ -293,13 +293,13 @@ namespace KSoRevacBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException x)
             {
                 p_data_out = 0;
                 p_txtError = x.Message;
-                return 0;
+                return 1;
             }
             catch (Exception x)
             {
