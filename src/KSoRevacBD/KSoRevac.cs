@@ -7,7 +7,7 @@ namespace KSoRevacBD
     [Guid("C4F43584-A201-4CDD-A33D-1B991C202692")]
     public interface IKSoRevac
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

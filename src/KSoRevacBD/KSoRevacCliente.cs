@@ -23,8 +23,8 @@ namespace KSoRevacBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// Constructor
@@ -38,7 +38,7 @@ namespace KSoRevacBD
         /// Devuelvo parámetros:Ninguno
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw (new System.Runtime.InteropServices.COMException(g_Txterror));
@@ -47,15 +47,15 @@ namespace KSoRevacBD
 
         /// Nombre Método: Set_AppServer
         /// Objetivo General:   Guarda los datos del servidor y establece una comunicación con el Servidor
-        /// Recibo parámetros:  valueA, valueB
+        /// Recibo parámetros:  servidor, puerto
         /// Devuelvo parámetros: ninguno
         ///
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_puerto = puerto;
 
-            var sw = new ServiceWrapper<IKSoRevacWCF>(valueA, valueB);
+            var sw = new ServiceWrapper<IKSoRevacWCF>(servidor, puerto);
             com = sw.Channel;
         }
 

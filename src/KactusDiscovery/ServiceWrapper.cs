@@ -12,11 +12,11 @@ namespace KactusDiscovery
     {
         /// Nombre método:      ServiceWrapper()
         /// Objetivo General:   Crea la fábrica de canales y el canal hacia el servidor
-        /// Recibo parámetros:  valueA (host del servidor), valueB (puerto TCP)
-        public ServiceWrapper(string valueA, string valueB)
+        /// Recibo parámetros:  servidor (nombre o dirección del servidor), puerto (puerto TCP)
+        public ServiceWrapper(string servidor, string puerto)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress(String.Format("net.tcp://{0}:{1}/KSoRevacWCF", valueA, valueB)));
+                new EndpointAddress(String.Format("net.tcp://{0}:{1}/KSoRevacWCF", servidor, puerto)));
             SerializadorTiposConocidos.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
