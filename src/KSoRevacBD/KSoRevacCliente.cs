@@ -80,9 +80,9 @@ namespace KSoRevacBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                var data_ret2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (data_ret2 == null) return DBNull.Value;
-                return data_ret2;
+                data_ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (data_ret == null) return DBNull.Value;
+                return data_ret;
             }
             catch (TimeoutException x)
             {
@@ -124,18 +124,18 @@ namespace KSoRevacBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                var data_ret2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr_Params,
+                data_ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr_Params,
                     ref OwnerData);
                 Params = "";
-                return data_ret2;
+                return data_ret;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                var data_ret3 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr_Params,
+                data_ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arr_Params,
                     ref OwnerData);
                 Params = "";
-                return data_ret3;
+                return data_ret;
             }
             catch (Exception x)
             {
@@ -423,8 +423,7 @@ namespace KSoRevacBD
             try
             {
                 var arrData = (object[]) pDataIN;
-                var ret = com.GenerarRMT(arrData);
-                return ret;
+                return com.GenerarRMT(arrData);
             }
             catch (FaultException e)
             {
